@@ -33,6 +33,8 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public static int levelCounter = 5;
 
+    public enum levels { Menu = 0 }
+
     private float prevCCounter;
     public GameObject cameraObj;
     public Color timerWarningColor;

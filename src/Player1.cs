@@ -185,11 +185,11 @@ public class Player1 : MonoBehaviour
                 
                 if(other.transform.tag=="closed door")
                 {
-                    // A value above 0 means a question is now on screen. A value below 0 means
+                    // A value of 0 or more means a question is now on screen. A value below 0 means
                     // none are left.
                     int returnValue = 0;
                     returnValue = Qmanager.getQuestion();
-                    if (returnValue > 0)
+                    if (returnValue >= 0)
                     {
                         waitingForAnswer = true;
                         waitingDoor = other.gameObject;
