@@ -175,7 +175,11 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) => position += rotation * translation;
 
-        public void LookAt(Transform target) => rotation = Quaternion.LookRotation(target.position - position);
+        // Standing on the target leaves the rotation as it is.
+        public void LookAt(Transform target)
+        {
+            if (target.position != position) rotation = Quaternion.LookRotation(target.position - position);
+        }
     }
 
     public class Behaviour : Component

@@ -102,18 +102,17 @@ namespace UnityEngine
         {
             get
             {
-                float sinX = Math.Clamp(2 * (w * x - y * z), -1f, 1f);
-                float ex = MathF.Asin(sinX);
-                float ey = MathF.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y));
+                float sinY = 2 * (w * y + x * z), cosY = 1 - 2 * (x * x + y * y);
+                float ex = MathF.Atan2(2 * (w * x - y * z), MathF.Sqrt(sinY * sinY + cosY * cosY));
                 float ez = MathF.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z));
-                return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
+                return new Vector3(Degrees(ex), Degrees(MathF.Atan2(sinY, cosY)), Degrees(ez));
             }
         }
 
         static float Degrees(float radians)
         {
-            float d = radians * 180f / MathF.PI % 360f;
-            return d < 0 ? d + 360f : d;
+            float d = radians * 180f / MathF.PI + 360f;
+            return d >= 360f ? d - 360f : d;
         }
 
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
