@@ -30,7 +30,8 @@ public abstract class Play : IDisposable
     /// <summary>Opens the level from the map and clicks its Start.</summary>
     protected static void PlayLevel(int level)
     {
-        Do("click Play", "click Level" + level, "wait 0.2", "click Start");
+        if (Scene == "Main Menu") Do("click Play");
+        Do("click Level" + level, "wait 0.2", "click Start");
         Assert.Equal("Level " + level, Scene);
     }
 
