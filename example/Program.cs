@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 public static class Game
 {
-    public const string Help = "commands: click NAME, drag NAME X Y, release NAME, wait SECONDS, touch NAME [OTHER], fall, show [NAME], quit";
+    const string Help = "commands: click NAME, drag NAME X Y, release NAME, wait SECONDS, touch NAME [OTHER], fall, show [NAME], quit";
 
     /// <summary>True once the user quits or the game exits.</summary>
     public static bool over { get; private set; }

@@ -302,7 +302,7 @@ namespace UnityEngine
             Time.frameCount++;
             Time.now += Time.deltaTime;
             bool fixedStep = Time.timeScale != 0;
-            foreach (var b in Behaviours().Where(b => !b.started))
+            foreach (var b in Behaviours().ToList())
             {
                 if (!Live(b) || b.started) continue;
                 b.started = true;

@@ -17,9 +17,7 @@ namespace UnityEngine
 
         public static float timeScale { get; set; } = 1f;
 
-        public static float time => (float)now;
-
-        public static int frameCount { get; internal set; }
+        internal static int frameCount;
 
         internal static void Reset()
         {
@@ -239,8 +237,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name;
-
-        public int buildIndex;
     }
 
     /// <summary>A scene load takes effect at the end of the frame.</summary>
@@ -254,6 +250,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) =>
             Engine.pendingAsync = new AsyncOperation { scene = sceneBuildIndex };
 
-        public static Scene GetActiveScene() => new Scene { name = Engine.scenes[Engine.activeScene].name, buildIndex = Engine.activeScene };
+        public static Scene GetActiveScene() => new Scene { name = Engine.scenes[Engine.activeScene].name };
     }
 }
