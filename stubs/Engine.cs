@@ -102,7 +102,7 @@ namespace UnityEngine
             var found = GetComponent<T>();
             foreach (var child in transform.children.Where(c => c.gameObject.activeInHierarchy))
             {
-                if (found != null) break;
+                if (found != null) return found;
                 found = child.gameObject.GetComponentInChildren<T>();
             }
             return found;
@@ -445,7 +445,7 @@ namespace UnityEngine
 
         static void Load(int index)
         {
-            objects.ToList().ForEach(Kill);
+            Roots().ForEach(Kill);
             coroutines.Clear();
             destroys.Clear();
             activeScene = index;
@@ -459,7 +459,10 @@ namespace UnityEngine
                 building = false;
             }
             scenesLoaded++;
-            objects.ToList().ForEach(Wake);
+            Roots().ForEach(Wake);
         }
+
+        // Kill and Wake take each root's whole tree, so the roots are enough.
+        static List<GameObject> Roots() => objects.Where(o => o.transform.parent == null).ToList();
     }
 }
