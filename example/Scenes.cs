@@ -75,11 +75,12 @@ public static class Scenes
         var music = go.AddComponent<AudioSource>();
         (music.clip, music.loop) = (Clips("Menu Music")[0], true);
         var menu = go.AddComponent<MainMenu>();
-        Tog("HistoryTog", null, menu.onTogHistoryChanged);
-        Tog("TechTog", null, menu.onTogTechChanged);
-        Tog("RelegionTog", null, menu.onTogRelegionChanged);
-        Tog("ArabicTog", null, menu.onTogArabicLangChanged);
-        Tog("EnglishTog", null, menu.onTogEnglishLangChanged);
+        var subjects = go.AddComponent<ToggleGroup>();
+        Tog("HistoryTog", null, menu.onTogHistoryChanged).group = subjects;
+        Tog("TechTog", null, menu.onTogTechChanged).group = subjects;
+        Tog("RelegionTog", null, menu.onTogRelegionChanged).group = subjects;
+        Tog("ArabicTog", null, menu.onTogArabicLangChanged).group = subjects;
+        Tog("EnglishTog", null, menu.onTogEnglishLangChanged).group = subjects;
         Btn("Play", null, menu.playNewGame);
         Btn("Repeat", null, menu.repeatLevel);
         Btn("Settings", null, menu.goToSettings);

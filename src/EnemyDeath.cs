@@ -140,8 +140,9 @@ public class EnemyDeath : MonoBehaviour
         }
         else
         {
-            // The current speed is saved so enableMovment(true) can restore it.
-            speedCash = currentSpeed;
+            // The current speed is saved so enableMovment(true) can restore it; an enemy already
+            // stopped keeps the speed its first stop saved.
+            if (currentSpeed > 0f) speedCash = currentSpeed;
             currentSpeed = 0f;
             changeSpeed(0f);
         }

@@ -56,20 +56,43 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>Holds one of its toggles on: switching one on switches the others off.</summary>
+    public class ToggleGroup : MonoBehaviour
+    {
+        internal readonly List<Toggle> toggles = new List<Toggle>();
+    }
+
     public class Toggle : Selectable
     {
         bool on;
+        ToggleGroup inGroup;
 
         public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
 
-        /// <summary>onValueChanged fires when the value changes, whether code or the user sets it.</summary>
+        public ToggleGroup group
+        {
+            get => inGroup;
+            set
+            {
+                inGroup = value;
+                value?.toggles.Add(this);
+            }
+        }
+
+        /// <summary>onValueChanged fires when the value changes, whether code or the user sets it. A grouped
+        /// toggle goes off only when another of its group goes on, after the others' off events.</summary>
         public bool isOn
         {
             get => on;
             set
             {
-                if (on == value) return;
+                if (on == value || (!value && inGroup != null)) return;
                 on = value;
+                foreach (var other in inGroup?.toggles.FindAll(t => t != this && t.on) ?? new List<Toggle>())
+                {
+                    other.on = false;
+                    other.onValueChanged.Invoke(false);
+                }
                 onValueChanged.Invoke(value);
             }
         }

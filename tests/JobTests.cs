@@ -23,7 +23,11 @@ public class JobTests : Play
         Returning(3);
         Assert.True(Get<Toggle>("ArabicTog").isOn);
         Assert.False(Get<Toggle>("HistoryTog").isOn);
-        Do("click TechTog", "click Play");
+        Do("click TechTog");
+        Assert.False(Get<Toggle>("ArabicTog").isOn);
+        Do("click TechTog");
+        Assert.True(Get<Toggle>("TechTog").isOn);
+        Do("click Play");
         Assert.Equal(1, Pref("EduField"));
     }
 

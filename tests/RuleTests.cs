@@ -145,6 +145,21 @@ public class RuleTests : Play
     }
 
     [Fact]
+    public void StopEnemies_ADoorQuestionMeanwhileKeepsTheSpeedTheyGetBack()
+    {
+        Returning(0);
+        PlayLevel(1);
+        Do("touch StopEnemies1", "wait 2", "touch Door1");
+        Answer(true);
+        Do("wait 9");
+        Assert.False(Active("lblStopV"));
+        float z = Position("Enemy-Death1").z;
+        Do("wait 0.5");
+        Assert.Equal("Walk", Clip("Enemy-Death1"));
+        Assert.Equal(z - 1, Position("Enemy-Death1").z, 3);
+    }
+
+    [Fact]
     public void TimeOut_FailsOnceWithoutCostingALife()
     {
         Returning(0);
