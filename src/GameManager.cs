@@ -366,7 +366,7 @@ public class GameManager : MonoBehaviour
                 showCCounter += Time.deltaTime;
                 // Steps the shown coin count up toward coinsForHeart about once every CounterFreq
                 // seconds. It stops at coinsForHeart even if perfecCCTime has not yet passed.
-                if (coinsCounterForHeart < coinsForHeart && (showCCounter + prevCCounter) >= CounterFreq)
+                if (coinsCounterForHeart < coinsForHeart && (showCCounter - prevCCounter) >= CounterFreq)
                 {
                     prevCCounter = showCCounter;
                     coinsCounterForHeart += 1;
@@ -386,6 +386,7 @@ public class GameManager : MonoBehaviour
                     showCCounter = perfecCCTime;
                     coinsCounterForHeart = 0;
                     showCCounter = 0;
+                    prevCCounter = 0;
 
                     showCC = false;
 
@@ -1079,7 +1080,7 @@ public class GameManager : MonoBehaviour
     {
         finished = true;
         failedLevelC.SetActive(true);
-        stopSound(1);
+        stopBackgroundMusic();
         if (alertMethod != null)
         {
             StopCoroutine(alertMethod);

@@ -350,7 +350,7 @@ public class Player1 : MonoBehaviour
         playSound(6);
         timerRewards.Remove("killonTouch");
         sowred.SetActive(false);
-        Sensor.SetActive(false);
+        Sensor.SetActive(timerRewards.Contains("protection"));
         if (timerRewards.Count == 0)
         {
             transform.tag = "Player";
@@ -407,7 +407,7 @@ public class Player1 : MonoBehaviour
         timerRewards.Remove("protection");
         gameObject.layer = 0;
         shield.SetActive(false);
-        Sensor.SetActive(false);
+        Sensor.SetActive(timerRewards.Contains("killonTouch"));
         if (timerRewards.Count == 0)
         {
             transform.tag = "Player";

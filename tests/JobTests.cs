@@ -262,6 +262,10 @@ public class JobTests : Play
         Assert.Contains("no contact", Do("touch Enemy-Death2 Sword"));
         Do("wait 5", "touch Protection1", "touch Enemy-Death2 Sensor");
         Assert.Equal("Defend", Clip("Player"));
+        Do("wait 4", "touch Weapon2", "wait 2.5", "touch Enemy-Death2 Sensor");
+        Assert.Equal("Attack01", Clip("Player"));
+        Do("touch Protection2", "wait 4", "touch Enemy-Death2 Sensor");
+        Assert.Equal("Defend", Clip("Player"));
     }
 
     [Fact]

@@ -169,6 +169,7 @@ public class RuleTests : Play
         Do("wait 3");
         Assert.Equal("3", Text("lblLivesV"));
         Assert.Equal("Failed", Sound("GameManager"));
+        Assert.Null(Sound("Camera"));
         Assert.Equal("Dying", Obj("Player").tag);
         Assert.Equal(0, Pref("winningState"));
     }
