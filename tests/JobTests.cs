@@ -3,11 +3,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One short test for each job of the plan, played as a user plays it.</summary>
+/// <summary>One short test for each job, played as a user plays it.</summary>
 public class JobTests : Play
 {
     [Fact]
-    public void Job01_FirstStartSavesDefaultsAndPlaysMenuMusic()
+    public void FirstStartSavesDefaultsAndPlaysMenuMusic()
     {
         Start("Score in history For Level1 50", "EnableMusic 0");
         Assert.Equal(1, Pref("FirstTimeLoad"));
@@ -18,7 +18,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job02_SavedSubjectShowsOnAndASwitchedOnToggleBecomesTheSubject()
+    public void SavedSubjectShowsOnAndASwitchedOnToggleBecomesTheSubject()
     {
         Returning(3);
         Assert.True(Get<Toggle>("ArabicTog").isOn);
@@ -32,7 +32,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job03_PlaySavesTheSubjectAndOpensTheLevelsMap()
+    public void PlaySavesTheSubjectAndOpensTheLevelsMap()
     {
         Returning(0, "Score in english_lang For Level1 40");
         Do("click EnglishTog", "click Play");
@@ -42,7 +42,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job04_RepeatOpensTheLastCompletedLevelOfTheSubject()
+    public void RepeatOpensTheLastCompletedLevelOfTheSubject()
     {
         Returning(0, "Level Completed in technology 2");
         Do("click TechTog", "click Repeat");
@@ -51,7 +51,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job05_MenuSettingsShowSaveAndStartOrStopTheMusic()
+    public void MenuSettingsShowSaveAndStartOrStopTheMusic()
     {
         Start("FirstTimeLoad 1", "EnableMusic 0", "EnableSound 1");
         Assert.Null(Sound("MainMenu"));
@@ -68,7 +68,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job06_ExitEndsTheGame()
+    public void ExitEndsTheGame()
     {
         Start();
         Do("click Exit");
@@ -76,7 +76,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job07_MapOpensEachScoredLevelAndTheNext()
+    public void MapOpensEachScoredLevelAndTheNext()
     {
         Returning(0, "Score in history For Level1 100", "Score in history For Level2 90", "Score in technology For Level3 80");
         Do("click Play");
@@ -88,7 +88,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job08_OpeningALevelShowsTheLoadingScreenThenTheLevel()
+    public void OpeningALevelShowsTheLoadingScreenThenTheLevel()
     {
         Returning(0);
         Do("click Play", "click Level1");
@@ -101,7 +101,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job09_BackReturnsToTheMainMenu()
+    public void BackReturnsToTheMainMenu()
     {
         Returning(0);
         Do("click Play", "click Back");
@@ -109,7 +109,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job10_TheLevelWaitsFrozenUntilStart()
+    public void TheLevelWaitsFrozenUntilStart()
     {
         Returning(0);
         Do("click Play", "click Level1", "wait 0.2", "wait 2");
@@ -123,7 +123,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job11_TimerAndHudCountDownWarnAndFailOnTimeOut()
+    public void TimerAndHudCountDownWarnAndFailOnTimeOut()
     {
         Returning(0);
         PlayLevel(1);
@@ -138,7 +138,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job12_JoystickMovesAndTurnsThePlayerFasterWithMoreDeflection()
+    public void JoystickMovesAndTurnsThePlayerFasterWithMoreDeflection()
     {
         Returning(0);
         PlayLevel(1);
@@ -156,7 +156,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job13_LivesAndCoinsCarryOverFromTheWonPreviousLevel()
+    public void LivesAndCoinsCarryOverFromTheWonPreviousLevel()
     {
         Returning(0, "winningState 1", "Souls in history For Level1 2", "Coins in history For Level1 5", "Score in history For Level1 300");
         PlayLevel(2);
@@ -165,7 +165,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job14_TwelveCoinsGiveALifeWithTheCounterThenTheHeartPanel()
+    public void TwelveCoinsGiveALifeWithTheCounterThenTheHeartPanel()
     {
         Returning(0);
         PlayLevel(1);
@@ -183,7 +183,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job15_ARightAnswerOpensTheDoor()
+    public void ARightAnswerOpensTheDoor()
     {
         Returning(0);
         PlayLevel(1);
@@ -201,7 +201,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job16_PowerUpsTakeEffectAndShowTheirCountdown()
+    public void PowerUpsTakeEffectAndShowTheirCountdown()
     {
         Returning(0);
         PlayLevel(1);
@@ -217,7 +217,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job17_EnemiesPatrolAndAttackAndTheDeadPlayerRespawns()
+    public void EnemiesPatrolAndAttackAndTheDeadPlayerRespawns()
     {
         Returning(0);
         PlayLevel(1);
@@ -237,7 +237,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job18_AFallCostsALifeAndRespawnsAtOnce()
+    public void AFallCostsALifeAndRespawnsAtOnce()
     {
         Returning(0);
         PlayLevel(1);
@@ -248,7 +248,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job19_TheSensorSwingsTheSwordThatKillsOnlyMidSwing()
+    public void TheSensorSwingsTheSwordThatKillsOnlyMidSwing()
     {
         Returning(0);
         PlayLevel(1);
@@ -269,7 +269,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job20_SpikesPlayEveryDelayAndFollowTheGame()
+    public void SpikesPlayEveryDelayAndFollowTheGame()
     {
         Returning(0);
         PlayLevel(1);
@@ -284,7 +284,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job21_CannonsFireProjectilesThatLeaveAnImpact()
+    public void CannonsFireProjectilesThatLeaveAnImpact()
     {
         Returning(0);
         PlayLevel(1);
@@ -304,7 +304,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job22_TheGoalShowsResultsAndSavesProgress()
+    public void TheGoalShowsResultsAndSavesProgress()
     {
         Returning(0);
         PlayLevel(1);
@@ -323,7 +323,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job23_AFailedLevelShowsTheFailedPanelAndResetsCarriedValues()
+    public void AFailedLevelShowsTheFailedPanelAndResetsCarriedValues()
     {
         Returning(0, "winningState 1", "Souls in history For Level1 2", "Coins in history For Level1 5", "Score in history For Level1 300");
         PlayLevel(2);
@@ -334,7 +334,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job24_ResultButtonsGoOnRepeatOrReturn()
+    public void ResultButtonsGoOnRepeatOrReturn()
     {
         Returning(0);
         PlayLevel(1);
@@ -348,7 +348,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job25_InLevelSettingsPauseAndSwitchTheSounds()
+    public void InLevelSettingsPauseAndSwitchTheSounds()
     {
         Returning(0);
         PlayLevel(1);
@@ -366,7 +366,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job26_EffectsVanishAfterTheirLifetimeAndPickUpsAnimate()
+    public void EffectsVanishAfterTheirLifetimeAndPickUpsAnimate()
     {
         Returning(0);
         PlayLevel(1);
@@ -381,7 +381,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job27_TheTouchReadOutShowsBothPositions()
+    public void TheTouchReadOutShowsBothPositions()
     {
         Returning(0);
         PlayLevel(1);
