@@ -1,4 +1,4 @@
 /// <summary>
-/// Layer numbers that Player sets; the same raw numbers Player1 uses.
+/// Layer numbers that Player and Player1 set.
 /// </summary>
 public enum MyLayers { Default = 0, protected_player = 8, Player = 9 }

@@ -1,4 +1,4 @@
 /// <summary>
-/// Indexes into the player's audioClip, matching the clips Player1 plays for the same sounds.
+/// Indexes into the player's audioClip, for the sounds Player and Player1 play.
 /// </summary>
 public enum MySounds { coin = 0, playerDie = 1, goal = 2, pickReward = 3, enemyDie = 4, removeReward = 6 }

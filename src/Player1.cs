@@ -55,11 +55,11 @@ public class Player1 : MonoBehaviour
         spawnPoint = transform.position;
         manager = manager.GetComponent<GameManager>();
         Qmanager = Qmanager.GetComponent<QuestionManager>();
-        // Layer 8 is set only while protection is active, so during protection the player does not
-        // collide with anything on layer 9.
-        Physics.IgnoreLayerCollision(8, 9);
+        // protected_player is set only while protection is active, so during protection the player
+        // does not collide with anything on the Player layer.
+        Physics.IgnoreLayerCollision((int)MyLayers.protected_player, (int)MyLayers.Player);
         defaultSpeed = moveSpeed;
-        gameObject.layer = 0;
+        gameObject.layer = (int)MyLayers.Default;
         anim = GetComponentInChildren<Animator>();
         transform.tag = "Player";
         terminate = false;
@@ -245,7 +245,7 @@ public class Player1 : MonoBehaviour
             {
                 manager.addCoin();
                 Destroy(other.gameObject);
-                playSound(0);
+                playSound((int)MySounds.coin);
             }
 
             if (other.transform.tag == "weapon")
@@ -258,14 +258,14 @@ public class Player1 : MonoBehaviour
             {
                 Destroy(other.gameObject);
                 increaseTime();
-                playSound(3);
+                playSound((int)MySounds.pickReward);
             }
 
             if (other.transform.tag == "protection")
             {
                 Destroy(other.gameObject);
                 addProtection();
-                playSound(3);
+                playSound((int)MySounds.pickReward);
             }
 
             if (other.transform.tag == "extraSpeed")
@@ -277,21 +277,21 @@ public class Player1 : MonoBehaviour
             if (other.transform.tag == "stopEnemies")
             {
                 Destroy(other.gameObject);
-                playSound(3);
+                playSound((int)MySounds.pickReward);
                 stopEnemy();
             }
 
             if (other.transform.tag == "slowEnemies")
             {
                 Destroy(other.gameObject);
-                playSound(3);
+                playSound((int)MySounds.pickReward);
                 decreaseEnemySpeed();
             }
             if(other.transform.tag=="soul")
             {
                 Destroy(other.gameObject);
                 manager.addSoul();
-                playSound(3);
+                playSound((int)MySounds.pickReward);
             }
 
         }
@@ -341,13 +341,13 @@ public class Player1 : MonoBehaviour
         {
             manager.addExtraRewardTime();
         }
-        playSound(3);
+        playSound((int)MySounds.pickReward);
     }
 
     public void removeWeaponEffect()
     {
         Destroy(killEffect);
-        playSound(6);
+        playSound((int)MySounds.removeReward);
         timerRewards.Remove("killonTouch");
         sowred.SetActive(false);
         Sensor.SetActive(timerRewards.Contains("protection"));
@@ -360,7 +360,7 @@ public class Player1 : MonoBehaviour
 
     public void removeSlowEnemies()
     {
-        playSound(6);
+        playSound((int)MySounds.removeReward);
         timerRewards.Remove("slowEnemies");
         if (timerRewards.Count == 0)
         {
@@ -370,7 +370,7 @@ public class Player1 : MonoBehaviour
 
     public void removeStopTimeReward()
     {
-        playSound(6);
+        playSound((int)MySounds.removeReward);
         timerRewards.Remove("stopEnemies");
         if (timerRewards.Count == 0)
         {
@@ -386,9 +386,9 @@ public class Player1 : MonoBehaviour
             ProtectEffect = Instantiate(protectVE, effLocation, Quaternion.Euler(270, 0, 0));
             ProtectEffect.transform.SetParent(this.transform);
             timerRewards.Add("protection");
-            // Layer 8 pairs with the IgnoreLayerCollision(8, 9) call in Start; removeProtection
-            // returns the player to layer 0.
-            gameObject.layer = 8;
+            // This layer pairs with the IgnoreLayerCollision call in Start; removeProtection
+            // returns the player to the Default layer.
+            gameObject.layer = (int)MyLayers.protected_player;
             transform.tag = "timerReward";
             shield.SetActive(true);
             Sensor.SetActive(true);
@@ -397,15 +397,15 @@ public class Player1 : MonoBehaviour
         {
             manager.addExtraRewardTime();
         }
-        playSound(3);
+        playSound((int)MySounds.pickReward);
     }
 
     public void removeProtection()
     {
         Destroy(ProtectEffect);
-        playSound(6);
+        playSound((int)MySounds.removeReward);
         timerRewards.Remove("protection");
-        gameObject.layer = 0;
+        gameObject.layer = (int)MyLayers.Default;
         shield.SetActive(false);
         Sensor.SetActive(timerRewards.Contains("killonTouch"));
         if (timerRewards.Count == 0)
@@ -434,12 +434,12 @@ public class Player1 : MonoBehaviour
         {
             manager.addExtraRewardTime();
         }
-        playSound(3);
+        playSound((int)MySounds.pickReward);
     }
 
     public void removeIncreasedSpeed()
     {
-        playSound(6);
+        playSound((int)MySounds.removeReward);
         timerRewards.Remove("speed");
         moveSpeed = defaultSpeed;
         if (timerRewards.Count == 0)
@@ -492,7 +492,7 @@ public class Player1 : MonoBehaviour
         // The tag is set first so FixedUpdate and the collision handlers ignore the player from
         // here on.
         transform.tag = "Dying";
-        playSound(1);
+        playSound((int)MySounds.playerDie);
         Instantiate(deathParticles, transform.position, Quaternion.Euler(270, 0, 0));
         GetComponentInChildren<SkinnedMeshRenderer>().enabled = false;
             manager.Die(deathType.fall);
@@ -502,7 +502,7 @@ public class Player1 : MonoBehaviour
     void dieEffect()
     {
         GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 0);
-        playSound(1);
+        playSound((int)MySounds.playerDie);
         anim.SetTrigger("Take Damage");
         makePlayerSlightMov(-0.4f);
     }
