@@ -235,9 +235,9 @@ public class GameManager : MonoBehaviour
 
     void ResetAccScore()
     {
-        // Clears the score keys for levels 1 to 5 only. These keys do not include the subject,
+        // Clears the score keys for every level. These keys do not include the subject,
         // unlike the "Score in ..." keys that calculateAccScore reads.
-        for (int i = 1; i <= 5; i++)
+        for (int i = 1; i <= levelCounter; i++)
         {
             PlayerPrefs.SetInt("Level " + i.ToString() + " score", 0);
         }
@@ -383,7 +383,6 @@ public class GameManager : MonoBehaviour
                     HeartGeneratedP.SetActive(true);
                     playSound(3);
 
-                    showCCounter = perfecCCTime;
                     coinsCounterForHeart = 0;
                     showCCounter = 0;
                     prevCCounter = 0;
@@ -1195,7 +1194,7 @@ public class GameManager : MonoBehaviour
 
     public void returnToMainMenu()
     {
-        GoToLevel(0);
+        GoToLevel((int)levels.Menu);
     }
 
     public void repeatLevel(bool winningState)
