@@ -31,7 +31,6 @@ public class Player : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        spawnPoint = new Vector3();
         spawnPoint = transform.position;
         manager = manager.GetComponent<GameManager>();
         Qmanager = Qmanager.GetComponent<QuestionManager>();
@@ -302,8 +301,7 @@ public class Player : MonoBehaviour
         // again.
         if (!timerRewards.Contains("killonTouch"))
         {
-            Vector3 particlesPos = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-            killEffect = Instantiate(killOnTouch, particlesPos, Quaternion.Euler(270, 0, 0));
+            killEffect = Instantiate(killOnTouch, transform.position, Quaternion.Euler(270, 0, 0));
             killEffect.transform.SetParent(transform);
             timerRewards.Add("killonTouch");
             // The tag stays timerReward while any entry is in timerRewards and returns to Untagged
@@ -346,8 +344,7 @@ public class Player : MonoBehaviour
     {
         if (!timerRewards.Contains("protection"))
         {
-            Vector3 particlesPos = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-            ProtectEffect = Instantiate(protectVE, particlesPos, Quaternion.Euler(270, 0, 0));
+            ProtectEffect = Instantiate(protectVE, transform.position, Quaternion.Euler(270, 0, 0));
             ProtectEffect.transform.SetParent(transform);
             timerRewards.Add("protection");
             gameObject.layer = (int)MyLayers.protected_player;

@@ -51,7 +51,6 @@ public class Player1 : MonoBehaviour
     void Start()
     {
         joystick.enabled = true;
-        spawnPoint = new Vector3();
         spawnPoint = transform.position;
         manager = manager.GetComponent<GameManager>();
         Qmanager = Qmanager.GetComponent<QuestionManager>();
@@ -187,8 +186,7 @@ public class Player1 : MonoBehaviour
                 {
                     // A value of 0 or more means a question is now on screen. A value below 0 means
                     // none are left.
-                    int returnValue = 0;
-                    returnValue = Qmanager.getQuestion();
+                    int returnValue = Qmanager.getQuestion();
                     if (returnValue >= 0)
                     {
                         waitingForAnswer = true;

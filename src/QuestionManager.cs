@@ -218,7 +218,7 @@ public class QuestionManager : MonoBehaviour
     {
         ResultCW.SetActive(true);
         GameObject.Find("CorrectAnswerV").GetComponentInChildren<TextMeshProUGUI>().text = 
-            EasyAlphabetArabic.EasyArabicCore.CorrectTextMeshPro((chosenQuestion.answers[chosenQuestion.correctIndex]).ToString(), 0);
+            EasyAlphabetArabic.EasyArabicCore.CorrectTextMeshPro(chosenQuestion.answers[chosenQuestion.correctIndex], 0);
         manager.QuestionNotAnswered();
         Time.timeScale = 0f;
         
